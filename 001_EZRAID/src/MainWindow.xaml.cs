@@ -32,14 +32,14 @@ namespace EZRAID
         {
             try
             {
+                uint argb = App.iColor[App.skin_color];
+                SolidColorBrush brush = new SolidColorBrush(Color.FromArgb((byte)(argb >> 24), (byte)(argb >> 16), (byte)(argb >> 8), (byte)argb));
+                // Frozen so the interface thread may use a brush made on this thread.
+                brush.Freeze();
+
                 ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM Win32_DiskDrive");
                 foreach (ManagementObject disk in searcher.Get())
                 {
-                    uint argb = App.iColor[App.skin_color];
-                    SolidColorBrush brush = new SolidColorBrush(Color.FromArgb((byte)(argb >> 24), (byte)(argb >> 16), (byte)(argb >> 8), (byte)argb));
-                    // Frozen so the interface thread may use a brush made on this thread.
-                    brush.Freeze();
-
                     HDD hdd = new HDD
                     {
                         SHDD_Img = "pack://application:,,,/EZRAID;component/Images/hdd.png",
