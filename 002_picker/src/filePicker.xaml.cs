@@ -525,12 +525,14 @@ namespace picker
         {
             try
             {
+                // RegistryValueChangeEvent is in the root\default namespace, not the default
+                // root\cimv2, so the watcher is given that scope.
                 // The query is a verbatim string, so each "\\" reaches WQL as two characters,
                 // which WQL string escaping reads as one backslash.
                 WqlEventQuery query = new WqlEventQuery("SELECT * FROM RegistryValueChangeEvent "
                                                          + "WHERE Hive = 'HKEY_LOCAL_MACHINE'" + @"AND KeyPath = 'SOFTWARE\\GIGABYTE\\AppCenter' "
                                                          + "AND ValueName='Color'");
-                ManagementEventWatcher mEwatcher = new ManagementEventWatcher(query);
+                ManagementEventWatcher mEwatcher = new ManagementEventWatcher(new ManagementScope(@"root\default"), query);
                 mEwatcher.EventArrived += new EventArrivedEventHandler(ColorChangedHandleEvent);
 
                 mEwatcher.Start();
@@ -549,7 +551,7 @@ namespace picker
                 WqlEventQuery query = new WqlEventQuery("SELECT * FROM RegistryValueChangeEvent "
                                                          + "WHERE Hive = 'HKEY_LOCAL_MACHINE'" + @"AND KeyPath = 'SOFTWARE\\GIGABYTE\\AppCenter' "
                                                          + "AND ValueName='Lang'");
-                ManagementEventWatcher mEwatcher = new ManagementEventWatcher(query);
+                ManagementEventWatcher mEwatcher = new ManagementEventWatcher(new ManagementScope(@"root\default"), query);
                 mEwatcher.EventArrived += new EventArrivedEventHandler(LangChangedHandleEvent);
 
                 mEwatcher.Start();
@@ -568,7 +570,7 @@ namespace picker
                 WqlEventQuery query = new WqlEventQuery("SELECT * FROM RegistryValueChangeEvent "
                                                          + "WHERE Hive = 'HKEY_LOCAL_MACHINE'" + @"AND KeyPath = 'SOFTWARE\\GIGABYTE\\AppCenter' "
                                                          + "AND ValueName='Bg'");
-                ManagementEventWatcher mEwatcher = new ManagementEventWatcher(query);
+                ManagementEventWatcher mEwatcher = new ManagementEventWatcher(new ManagementScope(@"root\default"), query);
                 mEwatcher.EventArrived += new EventArrivedEventHandler(bgColorChangedHandleEvent);
 
                 mEwatcher.Start();
