@@ -27,6 +27,7 @@ namespace picker
         private bool bClosePressed;
         private LogFile logfile = new LogFile();
         private List<string> FileFileterItems = new List<string>();
+        private List<ManagementEventWatcher> mEwatchers = new List<ManagementEventWatcher>();
 
         private string select_folder;    
 
@@ -536,6 +537,7 @@ namespace picker
                 mEwatcher.EventArrived += new EventArrivedEventHandler(ColorChangedHandleEvent);
 
                 mEwatcher.Start();
+                mEwatchers.Add(mEwatcher);
                 
             }
             catch (Exception ex)
@@ -555,6 +557,7 @@ namespace picker
                 mEwatcher.EventArrived += new EventArrivedEventHandler(LangChangedHandleEvent);
 
                 mEwatcher.Start();
+                mEwatchers.Add(mEwatcher);
                 
             }
             catch (Exception ex)
@@ -574,12 +577,27 @@ namespace picker
                 mEwatcher.EventArrived += new EventArrivedEventHandler(bgColorChangedHandleEvent);
 
                 mEwatcher.Start();
+                mEwatchers.Add(mEwatcher);
 
             }
             catch (Exception ex)
             {
                 logfile.wrLog("[ex176]: " + ex.Message, true);
             }
+        }
+
+        /// <summary>
+        /// Stops the registry watchers started in the constructor, so their threads and handlers
+        /// do not keep the closed dialog alive.
+        /// </summary>
+        private void Window_Closed(object sender, EventArgs e)
+        {
+            foreach (ManagementEventWatcher mEwatcher in mEwatchers)
+            {
+                mEwatcher.Stop();
+                mEwatcher.Dispose();
+            }
+            mEwatchers.Clear();
         }
 
         private void LoadDirectories()  //Load disk drives for TreeView
