@@ -355,29 +355,29 @@ namespace picker
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             int nBeginIndex = 0;
-            int nBschr = 0;
+            int nPipeIndex = 0;
             List<string> strListFileType = new List<string>();
             // Splits FileFilter on '|'. "*.exe|*.txt" gives the combo items "*.exe" and "*.txt",
             // and extFilter becomes ".exe". Only the first pattern counts, because later segments
             // are skipped once extFilter is set. With no '|' the whole filter is the only item,
             // and extFilter is that filter without its first character.
-            nBschr = fileFilter.IndexOf('|');
-            if (nBeginIndex == 0 && nBschr == -1)
+            nPipeIndex = fileFilter.IndexOf('|');
+            if (nBeginIndex == 0 && nPipeIndex == -1)
             {
                 strListFileType.Add(fileFilter);
                 extFilter = fileFilter.Substring(1);
             }
             else
             {
-                while (nBschr != -1) 
+                while (nPipeIndex != -1) 
                 {
-                    string subStr = fileFilter.Substring(nBeginIndex, nBschr-nBeginIndex);
+                    string subStr = fileFilter.Substring(nBeginIndex, nPipeIndex-nBeginIndex);
                     strListFileType.Add(subStr);
                     if (extFilter == "")
                         extFilter = subStr.Substring(1);
                     
-                    nBeginIndex = nBschr = nBschr + 1;
-                    nBschr = fileFilter.IndexOf('|', nBeginIndex);
+                    nBeginIndex = nPipeIndex = nPipeIndex + 1;
+                    nPipeIndex = fileFilter.IndexOf('|', nBeginIndex);
                 }
                 // The text after the last '|' is added here, so a filter ending in '|' adds an
                 // empty item.
@@ -602,14 +602,14 @@ namespace picker
 
         private void LoadDirectories()  //Load disk drives for TreeView
         {
-            DriveInfo[] strDrives = DriveInfo.GetDrives();
-            foreach (DriveInfo dric in strDrives) 
+            DriveInfo[] drives = DriveInfo.GetDrives();
+            foreach (DriveInfo drive in drives) 
             {
                 // Only fixed drives are listed; removable, network and optical drives are left
                 // out.
-                if (dric.DriveType == DriveType.Fixed)
+                if (drive.DriveType == DriveType.Fixed)
                 {
-                    tri_Desktop.Items.Add(GetItem(dric));
+                    tri_Desktop.Items.Add(GetItem(drive));
                 }
             }
         }
