@@ -24,8 +24,8 @@ namespace picker
                 IList<sdFILEINFO> items = new List<sdFILEINFO>();
                 foreach (var file in files)
                 {
-                    var isHidden = (file.Attributes & FileAttributes.Hidden) == FileAttributes.Hidden ? true : false;
-                    var isSystem = (file.Attributes & FileAttributes.System) == FileAttributes.System ? true : false;
+                    var isHidden = (file.Attributes & FileAttributes.Hidden) == FileAttributes.Hidden;
+                    var isSystem = (file.Attributes & FileAttributes.System) == FileAttributes.System;
                     if (!isHidden && !isSystem)
                     {
                         if (typeFilter == "*.*" || (file.Extension.ToLower() == typeFilter.ToLower()))
@@ -35,7 +35,7 @@ namespace picker
                         }
                     }
                 }
-                return items.ToList();
+                return items;
             }
             catch (Exception e)
             {
@@ -68,7 +68,7 @@ namespace picker
         /// </summary>
         public static IList<DriveInfo> GetRootDirectories()
         {
-            return DriveInfo.GetDrives().Select(x => x).ToList();
+            return DriveInfo.GetDrives().ToList();
         }
     }
 }

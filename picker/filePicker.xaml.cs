@@ -376,7 +376,7 @@ namespace picker
                     if (extFilter == "")
                         extFilter = subStr.Substring(1);
                     
-                    nBeginIndex = nPipeIndex = nPipeIndex + 1;
+                    nBeginIndex = nPipeIndex + 1;
                     nPipeIndex = fileFilter.IndexOf('|', nBeginIndex);
                 }
                 // The text after the last '|' is added here, so a filter ending in '|' adds an
@@ -384,7 +384,7 @@ namespace picker
                 strListFileType.Add(fileFilter.Substring(nBeginIndex));
             }
 
-            FileFilterItems = strListFileType.ToList<string>();
+            FileFilterItems = strListFileType;
           
             cmbx_FilesType.SelectedIndex = 0;
             this.LoadDirectories();
@@ -426,13 +426,11 @@ namespace picker
         public List<string> GetSelectedItems()
         {
             List<string> strList = new List<string>();
-            string sName;
            foreach (var item in lstv_fileView.SelectedItems)
            {
-               sName = ((sdFILEINFO)item).FullName;
-               strList.Add(sName);
+               strList.Add(((sdFILEINFO)item).FullName);
            }
-           return strList.ToList<string>(); 
+           return strList; 
         }
 
         /// <summary>
@@ -639,7 +637,7 @@ namespace picker
                 if (item.HasItems)
                     return (from tvi in item.Items.OfType<TreeViewItem>()
                             where tvi is DummyTreeViewItem
-                            select tvi).ToList().FindAll(tvi => tvi is DummyTreeViewItem).Count() > 0;
+                            select tvi).Any();
 
               return false;
         }
@@ -650,7 +648,7 @@ namespace picker
                                   where tvi is DummyTreeViewItem
                                   select tvi;
 
-                var dummiesToRemove = dummies.ToList().FindAll(tvi => tvi is DummyTreeViewItem);
+                var dummiesToRemove = dummies.ToList();
                 foreach (TreeViewItem dummy in dummiesToRemove)
                 {
                     item.Items.Remove(dummy);
@@ -766,13 +764,11 @@ namespace picker
             if (imgBt == null)
                 return;
             this.Cursor = Cursors.Hand;
-            Uri uri;
             switch (imgBt.Name)
             {
                 case "img_Close":
                     {
-                        uri = new Uri("pack://application:,,,/picker;component/Images/close_on.png", UriKind.Absolute);
-                        imgBt.Source = new BitmapImage(uri);
+                        imgBt.Source = new BitmapImage(new Uri("pack://application:,,,/picker;component/Images/close_on.png", UriKind.Absolute));
                     }
                     break;
                 default:
@@ -848,7 +844,6 @@ namespace picker
         {        
             TreeViewItem trvItem = e.OriginalSource as TreeViewItem;
             DependencyObject pnItem = trvItem.Parent;
-            string strName = trvItem.Header.ToString();
             if (treCurrentPath.Length != 0)
                 treCurrentPath = treCurrentPath.Remove(0);
             if (TreePath.Length != 0)
@@ -903,8 +898,8 @@ namespace picker
             {
                 foreach (DirectoryInfo subDir in dir.GetDirectories())
                 {
-                    var isHidden = (subDir.Attributes & FileAttributes.Hidden) == FileAttributes.Hidden ? true : false;
-                    var isSystem = (subDir.Attributes & FileAttributes.System) == FileAttributes.System ? true : false;
+                    var isHidden = (subDir.Attributes & FileAttributes.Hidden) == FileAttributes.Hidden;
+                    var isSystem = (subDir.Attributes & FileAttributes.System) == FileAttributes.System;
                     if (!isHidden && !isSystem)
                         item.Items.Add(GetItem(subDir));
                 }
@@ -1030,13 +1025,11 @@ namespace picker
 
         private void ListView_SelectionChanged(object sender, SelectionChangedEventArgs args)
         {
-            string strName;
             // Only the file name goes to the text box, not the path. With several rows selected,
             // the last one in SelectedItems wins.
             foreach (var item in (sender as ListView).SelectedItems)
             {
-                strName = ((sdFILEINFO)item).Name;
-                SelectedFiles = strName;
+                SelectedFiles = ((sdFILEINFO)item).Name;
             }
         }
     }
